@@ -113,6 +113,44 @@ public class VacancyListResult
     public int TotalCount { get; set; }
 }
 
+public class VacancyListDto
+{
+    public int Id { get; set; }
+    public string Slug { get; set; } = string.Empty;
+    public string Title { get; set; } = string.Empty;
+    public string? CompanyName { get; set; }
+    public string? Logo { get; set; }
+    public string? Location { get; set; }
+    public string? WorkType { get; set; }
+    public string? EmploymentType { get; set; }
+    public decimal? SalaryMin { get; set; }
+    public DateTime? ClosingDate { get; set; }
+}
+
+public class VacancyDetailDto
+{
+    public int Id { get; set; }
+    public string Slug { get; set; } = string.Empty;
+    public string Title { get; set; } = string.Empty;
+    public string? Organization { get; set; }
+    public string? Location { get; set; }
+    public string? CategoryName { get; set; }
+    public string? SalaryRange { get; set; }
+    public int ViewCount { get; set; }
+    public DateTime? ClosingDate { get; set; }
+    public string? Description { get; set; }
+    public string? Requirements { get; set; }
+    public string? EmployerName { get; set; }
+    public string? PdfUrl { get; set; }
+}
+
+public class CategoryDto
+{
+    public int Id { get; set; }
+    public string Name { get; set; } = string.Empty;
+    public string Slug { get; set; } = string.Empty;
+}
+
 public class AdBannerDto
 {
     public int Id { get; set; }

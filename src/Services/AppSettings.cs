@@ -15,8 +15,16 @@ public static class AppSettings
     private const string KeyIsRegistered = "is_registered";
     private const string KeyPushToken    = "push_token";
     private const string KeyNotifyByPush = "notify_push";
+    private const string KeyApiBaseUrl   = "api_base_url";
 
-    public static string ApiBaseUrl => HardcodedApiBaseUrl;
+    public static string ApiBaseUrl
+    {
+        get => Preferences.Get(KeyApiBaseUrl, HardcodedApiBaseUrl);
+        set => Preferences.Set(KeyApiBaseUrl, value);
+    }
+
+    /// <summary>The job board's web site: the scheme and host of the API.</summary>
+    public static string SiteUrl => new Uri(ApiBaseUrl).GetLeftPart(UriPartial.Authority);
 
     public static string AuthToken
     {

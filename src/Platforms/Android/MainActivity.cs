@@ -1,0 +1,8 @@
+using Android.App;
+
+namespace VellaTo.Mobile;
+
+[Activity(MainLauncher = true)]
+public class MainActivity : MauiAppCompatActivity
+{
+}
