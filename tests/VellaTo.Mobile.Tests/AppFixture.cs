@@ -44,7 +44,7 @@ public sealed class AppFixture : IAsyncLifetime
         StartApp();
         var page = (HomePage)Shell.Current.CurrentPage;
         var vm = (HomeViewModel)page.BindingContext;
-        await Until(() => vm.Vacancies.Count > 0);
+        await Until(() => vm.Vacancies.Count > 0 && !vm.LoadDataCommand.IsRunning);
         return (page, vm);
     }
 
