@@ -72,13 +72,13 @@ public class ApiService
     public async Task SaveVacancyAsync(int vacancyId)
     {
         SetAuth();
-        await _http.PostAsync($"vacancies/{vacancyId}/save", null);
+        (await _http.PostAsync($"vacancies/{vacancyId}/save", null)).EnsureSuccessStatusCode();
     }
 
     public async Task UnsaveVacancyAsync(int vacancyId)
     {
         SetAuth();
-        await _http.DeleteAsync($"vacancies/{vacancyId}/save");
+        (await _http.DeleteAsync($"vacancies/{vacancyId}/save")).EnsureSuccessStatusCode();
     }
 
     public async Task<AdBannerDto?> GetActiveAdBannerAsync()

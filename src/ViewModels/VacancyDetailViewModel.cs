@@ -65,7 +65,7 @@ public partial class VacancyDetailViewModel : ObservableObject, IQueryAttributab
                 await _api.SaveVacancyAsync(Vacancy.Id);
             IsSaved = !IsSaved;
         }
-        catch (Exception) { /* offline — the state stays as it was */ }
+        catch (Exception) { /* offline or refused — the state stays as it was */ }
     }
 
     [RelayCommand]

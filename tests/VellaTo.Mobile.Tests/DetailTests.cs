@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui;
 using VellaTo.Mobile.Converters;
 using VellaTo.Mobile.Services;
@@ -56,6 +57,20 @@ public class DetailTests(AppFixture app)
         var (again, _) = await app.OpenVacancyAsync(home, 4);
         ButtonOf(again, "♥").Command.Execute(null);
         await Until(() => !app.Board.SavedBy(AppSettings.SeekerId).ContainsKey(4));
+
+        // A save the API refuses (it doesn't know the token) leaves the vacancy shown unsaved.
+        var token = AppSettings.AuthToken;
+        AppSettings.AuthToken = "unknown-token";
+        try
+        {
+            var refused = ButtonOf(again, "♡");
+            await ((IAsyncRelayCommand)refused.Command).ExecuteAsync(null);
+            Assert.Equal("♡", refused.Text);
+        }
+        finally
+        {
+            AppSettings.AuthToken = token;
+        }
     }
 
     [Fact]
