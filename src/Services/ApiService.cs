@@ -33,7 +33,7 @@ public class ApiService
     public async Task UpdatePushTokenAsync(string token)
     {
         SetAuth();
-        await _http.PostAsJsonAsync("app/push-token", new { token, platform = "android" });
+        (await _http.PostAsJsonAsync("app/push-token", new { token, platform = "android" })).EnsureSuccessStatusCode();
     }
 
     public async Task<VacancyListResult> GetVacanciesAsync(string? search = null,
