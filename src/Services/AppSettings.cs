@@ -34,7 +34,8 @@ public static class AppSettings
 
     public static DateTime TokenExpiry
     {
-        get => DateTime.TryParse(Preferences.Get(KeyTokenExpiry, string.Empty), out var d)
+        get => DateTime.TryParse(Preferences.Get(KeyTokenExpiry, string.Empty), null,
+                   System.Globalization.DateTimeStyles.RoundtripKind, out var d)
                ? d : DateTime.MinValue;
         set => Preferences.Set(KeyTokenExpiry, value.ToString("O"));
     }
