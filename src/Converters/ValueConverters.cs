@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 
 namespace VellaTo.Mobile.Converters;
 
-// Brand colours, as in tv_mobile_maui/Resources/Styles/Colors.xaml.
+// Brand colours, as in Resources/Styles/Colors.xaml.
 internal static class Brand
 {
     public static readonly Color Primary = Color.FromArgb("#4F46E5");
