@@ -29,8 +29,8 @@ public static class PushNotificationHandler
                 .AddOnCompleteListener(new TokenCompleteListener(tcs));
 
             var delayTask = Task.Delay(TimeSpan.FromSeconds(3));
-            var isComplete = await Task.WhenAny(tcs.Task, delayTask);
-            return isComplete == tcs.Task ? await tcs.Task : null;
+            var firstDone = await Task.WhenAny(tcs.Task, delayTask);
+            return firstDone == tcs.Task ? await tcs.Task : null;
         }
         catch { return null; }
     }
